@@ -3,7 +3,7 @@
 /// <summary>
 /// Shared enums and the adventure description struct.
 /// </summary>
-public static class Constants {
+public static partial class Constants {
 	public enum GameState {
 		kGameStateNotStarted = 0,
 		kGameStateStarted,

@@ -32,6 +32,7 @@ public class GameController : MonoBehaviour
 	
 	private static GameController sharedInstance;
 	private bool isUsingControls;
+	private bool isUsingKeys;
 	private int collectedCurrency;
 	private int battleWonCount;
 	private int adventuresCompleteBonus;
@@ -334,6 +335,17 @@ public class GameController : MonoBehaviour
 	
 	private void CheckKeyboardControls ()
 	{
+		// The keys move the player as the joystick does; letting them go stops it, and the
+		// joystick's movement is left alone while no key is held.
+		float horizontal = Input.GetAxis ("Horizontal");
+		float vertical = Input.GetAxis ("Vertical");
+		if (horizontal != 0 || vertical != 0) {
+			Move (new Vector2 (horizontal, vertical), vertical);
+			isUsingKeys = true;
+		} else if (isUsingKeys) {
+			player.Move (Vector2.zero, Constants.PlayerState.kPlayerIdle);
+			isUsingKeys = false;
+		}
 	}
 	
 	public static GameController SharedController ()
