@@ -49,7 +49,7 @@ public class GameSceneTests : GameTest {
 		Assert.True(Stamina.Value < Stamina.MaxValue - 10);
 		Do("click AttackClicked");
 		Enemy dead = Enemies.Single(enemy => !IsAlive(enemy));
-		Assert.Equal("Untagged", dead.tag);
+		Assert.Equal("Untagged", dead.gameObject.tag);
 		Assert.Equal("50", Label("Currency"));
 		Assert.Equal(Stamina.MaxValue, Stamina.Value);
 		Assert.Equal(1, Controller.GetKills(4));

@@ -53,7 +53,6 @@ namespace UnityEngine {
 	}
 
 	public struct LayerMask {
-		public int value;
 	}
 
 	public struct RaycastHit {
