@@ -265,11 +265,30 @@ public class GameSceneTests : GameTest {
 		}
 		Do("wait 0.1");
 		Enemy person = Enemies.First(enemy => !enemy.canAttack);
+		// Only what the camera has seen becomes invisible: the person stands in front of the player.
+		person.transform.position = Player.transform.TransformPoint(new Vector3(0, 0, 10));
+		Do("wait 0.1");
 		person.ApplyDamage(person.maxHealth);
 		Assert.True(person.dieEffect.activeSelf);
 		Do("wait 1");
 		Assert.False(person.gameObject.activeSelf);
 		Assert.True(person.IsFree());
+	}
+
+	[Fact]
+	public void DeadBeastsLeftBehindGoBackToThePool() {
+		Program.Start(false);
+		Do("click WildPlayClicked", "wait 8");
+		while (Game.CanInteract && !Enemies.Any(enemy => enemy.canAttack && !IsAlive(enemy))) {
+			Hunt(Constants.EnemyType.kEnemyNone, 0.2f);
+		}
+		Enemy beast = Enemies.First(enemy => enemy.canAttack && !IsAlive(enemy));
+		Assert.Contains("dead", Program.Screen());
+		Do("joystick 0 1", "wait 10");
+		Assert.False(beast.gameObject.activeSelf);
+		Assert.True(beast.IsFree());
+		Assert.DoesNotContain("dead", Program.Screen());
+		Assert.Contains(Enemies, enemy => IsAlive(enemy));
 	}
 
 	[Fact]

@@ -138,6 +138,18 @@ namespace UnityEngine {
 	}
 
 	public class Camera : Behaviour {
+		public float fieldOfView = 60;
+		public float farClipPlane = 1000;
+
+		/// <summary>
+		/// In front within half the field of view and closer than the far clip plane: no occlusion,
+		/// no bounds.
+		/// </summary>
+		internal bool Sees(Vector3 position) {
+			Vector3 toPosition = position - transform.position;
+			return Vector3.Angle(transform.forward, toPosition) <= fieldOfView / 2 && toPosition.magnitude < farClipPlane;
+		}
+
 		/// <summary>
 		/// The enabled camera on an active object tagged "MainCamera".
 		/// </summary>
@@ -153,21 +165,11 @@ namespace UnityEngine {
 		}
 	}
 
+	/// <summary>
+	/// Visible while Camera.main sees it (Engine.CheckVisibility).
+	/// </summary>
 	public class Renderer : Component {
-		private bool isEnabled = true;
-
-		/// <summary>
-		/// Switching a renderer off makes it invisible: OnBecameInvisible goes to its GameObject.
-		/// </summary>
-		public bool enabled {
-			get { return isEnabled; }
-			set {
-				bool wasEnabled = isEnabled;
-				isEnabled = value;
-				if (wasEnabled && !value) {
-					gameObject.SendMessage("OnBecameInvisible");
-				}
-			}
-		}
+		public bool enabled = true;
+		internal bool visible;
 	}
 }
