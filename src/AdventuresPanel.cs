@@ -42,10 +42,10 @@ public class AdventuresPanel : MonoBehaviour {
 			headingLabel.gameObject.SetActive(false);
 			
 			// Stars past totalStars get the "_Background" sprite; with 3 stars and totalStars 1,
-			// stars 2 and 3 are dimmed. The suffix is appended to the current name, so a second
-			// Init on the same panel appends it again.
+			// stars 2 and 3 are dimmed. The suffix goes on the lit name, so a second Init on the
+			// same panel neither repeats it nor keeps an earlier dimming.
 			for (int i = 0; i < stars.Length ; i++ ) {
-				string imageName = stars[i].spriteName;
+				string imageName = stars[i].spriteName.Replace("_Background", string.Empty);
 				if ((i+1) > totalStars) {
 					imageName = imageName + "_Background";
 				}

@@ -137,7 +137,7 @@ public class Enemy : MonoBehaviour {
 	
 	/// <summary>
 	/// Any failed tick, caused by the player being out of range, the state changing or the player
-	/// being unable to take damage, drops the enemy back to idle.
+	/// being unable to take damage, ends the ticks and drops the enemy back to idle.
 	/// </summary>
 	void DecreasePlayerHealth() {
 		float checkDistance		= Vector3.Distance(myTransform.position, playerTransform.position);
@@ -147,6 +147,7 @@ public class Enemy : MonoBehaviour {
 			player.TakeDamage();
 			CheckForPlayerRotation();
 		} else {
+			CancelInvoke("DecreasePlayerHealth");
 			BecomeSafe();
 		}
 	}
@@ -291,7 +292,7 @@ public class Enemy : MonoBehaviour {
 			// Aligns the enemy's up axis with the ground normal within twice the half-height below
 			// its centre, and eases towards it at 4x deltaTime per frame.
 			Quaternion rot			 = Quaternion.FromToRotation (myTransform.up, hit.normal) * myTransform.rotation;
-			rot.eulerAngles 		= new Vector3(rot.eulerAngles.x, rot.eulerAngles.y, myTransform.rotation.z);
+			rot.eulerAngles 		= new Vector3(rot.eulerAngles.x, rot.eulerAngles.y, myTransform.eulerAngles.z);
 			myTransform.rotation 	= Quaternion.Lerp(myTransform.rotation, rot, Time.deltaTime * 4);
 		}
 	}
@@ -428,8 +429,9 @@ public class Enemy : MonoBehaviour {
 			addValue	= -(GetComponent<Collider>().bounds.extents.y / 2);
 		}
 
-		if (this.gameObject.GetComponentInChildren<Renderer>() && !this.gameObject.GetComponentInChildren<Renderer>().enabled) {
-			this.gameObject.GetComponentInChildren<Renderer>().enabled = true;
+		// TurnOffRenderer hides every renderer, so every one is shown again.
+		for (int i = 0; i < this.gameObject.GetComponentsInChildren<Renderer>().Length; ++i) {
+			this.gameObject.GetComponentsInChildren<Renderer>()[i].enabled = true;
 		}
 		
 		// Puts the linecast end at the same height as the start point CheckInFront computes.

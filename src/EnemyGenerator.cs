@@ -77,13 +77,15 @@ public class EnemyGenerator : MonoBehaviour {
 	
 	/// <summary>
 	/// Picks a random type and returns the first Free pooled enemy of it. On a miss it rerolls a
-	/// different type, and gives up with null once the reroll yields Triceratops, so the loop ends
-	/// even when every pooled enemy is busy.
+	/// different type, and gives up with null once the reroll yields Triceratops or fails, or after
+	/// as many rerolls as there are pooled enemies (pools of 30 or fewer never roll Triceratops), so
+	/// the loop ends even when every pooled enemy is busy.
 	/// </summary>
 	Enemy GetEnemyToAdd() {
 		Enemy	returnValue		= null;
 		Constants.EnemyType eType 		= GetEnemyTypeToAdd(Constants.EnemyType.kEnemyNone);
 		bool	isTypeAvailable	= true;
+		int		rerolls			= 0;
 		
 		do {
 			for (int i = 0; i < enemyList.Count; ++i) {
@@ -97,7 +99,7 @@ public class EnemyGenerator : MonoBehaviour {
 				isTypeAvailable	= false;
 			} else {
 				eType				= GetEnemyTypeToAdd(eType);
-				if (eType == Constants.EnemyType.kEnemyTriceratops) {
+				if (eType == Constants.EnemyType.kEnemyTriceratops || eType == Constants.EnemyType.kEnemyNone || ++rerolls >= maxEnemies) {
 					returnValue	= null;
 					isTypeAvailable	= false;	
 				}
@@ -208,8 +210,6 @@ public class EnemyGenerator : MonoBehaviour {
 					AddEnemy(numbers[randIndex], areInitialOnes, addVectors[i], null);
 				}
 			}
-			// Counts the requested size even when GetEnemyToAdd returned null for some slots.
-			totalEnemies += maxNumbers;
 		}
 	}
 	
@@ -247,8 +247,10 @@ public class EnemyGenerator : MonoBehaviour {
 			enemy	= GetEnemyToAdd();
 		}
 		
+		// Only placed enemies are counted, as ReduceEnemies takes back only those.
 		if (enemy != null) {
 			AddSingleEnemy(dir, areInitialOnes, addVector, enemy);
+			totalEnemies++;
 		}
 	}
 	
@@ -400,7 +402,8 @@ public class EnemyGenerator : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Pooled enemies are Reset back to Free for reuse, while extra enemies leave the list.
+	/// Pooled enemies are Reset back to Free for reuse, while extra enemies leave the list and the
+	/// scene.
 	/// </summary>
 	public void ReduceEnemies (Enemy enemy) {
 		totalEnemies--;
@@ -409,7 +412,7 @@ public class EnemyGenerator : MonoBehaviour {
 		} else {
 			if (enemyList.Contains(enemy)) {
 				enemyList.Remove(enemy);
-				Destroy(enemy);
+				Destroy(enemy.gameObject);
 			}
 		}
 	}

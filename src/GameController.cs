@@ -171,8 +171,9 @@ public class GameController : MonoBehaviour
 	#endregion
 	void OnDestroy ()
     {
-		if (sharedInstance != null)
-			Destroy (sharedInstance);
+		// Only the shared controller's own end clears it; a second one leaves it in use.
+		if (sharedInstance == this)
+			sharedInstance = null;
 	}
 
 	private void SliderEmpty ()
@@ -565,17 +566,14 @@ public class GameController : MonoBehaviour
 
 	public void AdventuresPlayClicked ()
 	{
-		// The first click starts the adventure. Any later click, after it has ended, moves to the
-		// next adventure up to maxAdventures and reloads; a failed run reloads that same adventure
-		// only when it is the last one.
+		// The first click starts the adventure. Any later click, after it has ended, reloads: the
+		// next adventure up to maxAdventures once every target is done, else the same one.
 		if (!HasGameStarted) {
 			messagePanel.SetActive(false);
 			adventuresPanel.gameObject.SetActive (false);
 			state=Constants.GameState.kGameStateStarted;
 		} else {
-			// Note this increments even after a failure, so Play after failing skips ahead unless
-			// already at the last adventure.
-			if (Controller.adventureNumber < Controller.maxAdventures) {
+			if (ShouldEndAdventure () && Controller.adventureNumber < Controller.maxAdventures) {
 				Controller.adventureNumber++;
 			}
 			RestartPressed ();

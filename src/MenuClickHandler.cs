@@ -64,8 +64,8 @@ public class MenuClickHandler : MonoBehaviour {
 
 	public void LevelButtonClicked() {
 		// The adventure number is read from the end of the button's name: a 14-character name
-		// gives two digits, any other length gives one. With names such as "AdventureBtn12" and
-		// "AdventureBtn_3", that yields 12 and 3.
+		// gives two characters, any other length gives one, and a padding underscore is dropped.
+		// With names such as "AdventureBtn12" and "AdventureBtn_3", that yields 12 and 3.
 		string name = UIButton.current.name;
 		int num = 0;
 		string subString = string.Empty;
@@ -76,7 +76,7 @@ public class MenuClickHandler : MonoBehaviour {
 			subString = name.Substring(name.Length - 1, 1);
 		}
 		// If parsing fails, num stays 0 and adventure 0 is loaded.
-		int.TryParse(subString, out num);
+		int.TryParse(subString.TrimStart('_'), out num);
 		menu.LoadAdventure(num);
 	}
 	

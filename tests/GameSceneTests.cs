@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -79,6 +80,25 @@ public class GameSceneTests : GameTest {
 	}
 
 	[Fact]
+	public void ABeastThatMissesABiteChasesAgainUnbroken() {
+		StartBattle();
+		Do("wait 8");
+		Enemy bear = Enemies.First(enemy => enemy.GetComponent<Animation>().current == "attack");
+		// Out of reach but not out of sight, the next bite misses and the bear stands.
+		Player.transform.position = bear.transform.position + (Player.transform.position - bear.transform.position).normalized * 8;
+		while (!bear.CanProvoke()) {
+			Do("wait 0.02");
+		}
+		// Far off, it runs after the player again, and no tick of the missed bite stops it.
+		Player.transform.position = bear.transform.position + (Player.transform.position - bear.transform.position).normalized * 20;
+		for (int frame = 0; frame < 75; frame++) {
+			Do("wait 0.02");
+			Assert.False(bear.CanProvoke(), "the chase goes on");
+		}
+		Assert.True(Game.CanInteract);
+	}
+
+	[Fact]
 	public void ABattleLeftAloneIsLost() {
 		StartBattle();
 		Do("wait 60");
@@ -124,6 +144,10 @@ public class GameSceneTests : GameTest {
 		Assert.Null(Find<UIButton>("AdventuresPlayClicked"));
 		Assert.Equal(1, Printed("sound: LoseSound"));
 		Assert.False(Controller.IsAdventureUnlocked(2));
+		// Play after a failure, as the handler calls it, tries the same adventure again.
+		Game.AdventuresPlayClicked();
+		Do("wait 1");
+		Assert.Equal("Adventure 1", Label("AdventureTitle"));
 	}
 
 	[Fact]
@@ -133,7 +157,11 @@ public class GameSceneTests : GameTest {
 		Assert.Equal("Adventure Complete", Label("AdventureTitle"));
 		Assert.True(Controller.IsAdventureUnlocked(5));
 		Assert.Equal(0, Controller.GetKills(9));
-		Assert.Contains(Enemies, enemy => enemy.extra == Constants.ExtraType.kExtraTrexMate);
+		Enemy mate = Enemies.First(enemy => enemy.extra == Constants.ExtraType.kExtraTrexMate);
+		// A dead mate out of sight leaves the scene, model and all.
+		mate.ApplyDamage(mate.maxHealth);
+		mate.Remove();
+		Assert.True(mate.gameObject == null);
 	}
 
 	[Fact]
@@ -147,6 +175,26 @@ public class GameSceneTests : GameTest {
 		Game.UpdateData(40, Constants.EnemyType.kEnemySherif);
 		Assert.Equal("Adventure Complete", Label("AdventureTitle"));
 		Assert.Equal("350", Label("Currency"));
+	}
+
+	[Fact]
+	public void WavesGoOnWhenThePoolRunsShort() {
+		Program.Start(false);
+		// One housewife in the pool: every wave asks for more than it holds.
+		Engine.AddScene("GameScene", delegate {
+			Scenes.BuildGameScene();
+			EnemyGenerator generator = UnityEngine.Object.FindObjectsOfType<EnemyGenerator>()[0];
+			generator.maxTriceratops = generator.maxRaptor = generator.maxPunks = generator.maxSherifs = generator.maxCarnotaurus = generator.maxBear = generator.maxWolf = generator.maxTrex = 0;
+			generator.maxHouseWives = 1;
+		});
+		Assert.True(Task.Run(() => Do("click WildPlayClicked")).Wait(5000), "the first wave is placed");
+		for (int wave = 0; wave < 2; wave++) {
+			Enemy person = Enemies.Single();
+			person.ApplyDamage(person.maxHealth);
+			person.Remove();
+			Do("wait 10");
+		}
+		Assert.Single(Enemies);
 	}
 
 	[Fact]
@@ -209,6 +257,21 @@ public class GameSceneTests : GameTest {
 	}
 
 	[Fact]
+	public void ASecondControllerGoneLeavesTheFirstInPlay() {
+		Program.Start(false);
+		Do("click WildPlayClicked", "wait 3");
+		// A second controller wakes, listening to the same stamina bar, and is gone again.
+		GameObject second = new GameObject("SecondController");
+		second.SetActive(false);
+		second.AddComponent<GameController>().staminaSlider = Stamina;
+		second.SetActive(true);
+		UnityEngine.Object.Destroy(second);
+		float stamina = Stamina.Value;
+		Do("wait 1");
+		Assert.True(Stamina.Value < stamina);
+	}
+
+	[Fact]
 	public void TheCameraGlidesInThenSwitchesAndTurns() {
 		Program.Start(false);
 		Do("click WildPlayClicked", "wait 5");
@@ -267,12 +330,16 @@ public class GameSceneTests : GameTest {
 		Enemy person = Enemies.First(enemy => !enemy.canAttack);
 		// Only what the camera has seen becomes invisible: the person stands in front of the player.
 		person.transform.position = Player.transform.TransformPoint(new Vector3(0, 0, 10));
+		// A model of two parts: the puff hides both.
+		Renderer hat = new GameObject("Hat").AddComponent<Renderer>();
+		hat.transform.parent = person.transform;
 		Do("wait 0.1");
 		person.ApplyDamage(person.maxHealth);
 		Assert.True(person.dieEffect.activeSelf);
 		Do("wait 1");
 		Assert.False(person.gameObject.activeSelf);
 		Assert.True(person.IsFree());
+		Assert.True(hat.enabled, "every renderer is on again for the next use");
 	}
 
 	[Fact]

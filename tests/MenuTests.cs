@@ -78,6 +78,16 @@ public class MenuTests : GameTest {
 	}
 
 	[Fact]
+	public void PaddedAdventureButtonsOpenTheirAdventure() {
+		Program.Start(false);
+		Controller.UnlockAdventure(3);
+		Do("click AdventuresClicked");
+		Find<UIButton>("AdventureBtn3").name = "AdventureBtn_3";
+		Do("click LevelButtonClicked AdventureBtn_3");
+		Assert.Equal("Adventure 3", Label("AdventureTitle"));
+	}
+
+	[Fact]
 	public void AdventureSlotsHoldLockedUnratedAndStars() {
 		Assert.True(Controller.IsAdventureUnlocked(1));
 		Assert.False(Controller.IsAdventureUnlocked(2));
