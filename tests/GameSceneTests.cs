@@ -178,7 +178,7 @@ public class GameSceneTests : GameTest {
 	}
 
 	[Fact]
-	public void WavesGoOnWhenThePoolRunsShort() {
+	public async Task WavesGoOnWhenThePoolRunsShort() {
 		Program.Start(false);
 		// One housewife in the pool: every wave asks for more than it holds.
 		Engine.AddScene("GameScene", delegate {
@@ -187,7 +187,9 @@ public class GameSceneTests : GameTest {
 			generator.maxTriceratops = generator.maxRaptor = generator.maxPunks = generator.maxSherifs = generator.maxCarnotaurus = generator.maxBear = generator.maxWolf = generator.maxTrex = 0;
 			generator.maxHouseWives = 1;
 		});
-		Assert.True(Task.Run(() => Do("click WildPlayClicked")).Wait(5000), "the first wave is placed");
+		// Placing the first wave must end.
+		Task placing = Task.Run(() => Do("click WildPlayClicked"));
+		Assert.Same(placing, await Task.WhenAny(placing, Task.Delay(5000)));
 		for (int wave = 0; wave < 2; wave++) {
 			Enemy person = Enemies.Single();
 			person.ApplyDamage(person.maxHealth);
