@@ -75,10 +75,7 @@ public class MenuTests : GameTest {
 		Do("click AdventuresClicked", "click LevelButtonClicked AdventureBtn12");
 		Assert.Equal("Adventure 12", Label("AdventureTitle"));
 		Assert.Equal("Total Dominance", Label("AdventureHeading"));
-	}
-
-	[Fact]
-	public void PaddedAdventureButtonsOpenTheirAdventure() {
+		// One digit padded to two with an underscore, after a new start.
 		Program.Start(false);
 		Controller.UnlockAdventure(3);
 		Do("click AdventuresClicked");
