@@ -132,7 +132,7 @@ public class Enemy : MonoBehaviour {
 	
 	void CheckForPlayerRotation () {
 		KTPlayer player = playerTransform.GetComponent<KTPlayer>();
-		shouldStopLooking	= player.MakeLookAt(this.gameObject.GetComponent<Enemy>());
+		shouldStopLooking	= player.MakeLookAt(this);
 	}
 	
 	/// <summary>
@@ -154,7 +154,7 @@ public class Enemy : MonoBehaviour {
 	
 	void StopLooking () {
 		KTPlayer player			= playerTransform.GetComponent<KTPlayer>();
-		player.StopLookAt(this.gameObject.GetComponent<Enemy>());
+		player.StopLookAt(this);
 	}
 	
 	/// <summary>
@@ -268,7 +268,7 @@ public class Enemy : MonoBehaviour {
 				
 				// speed is scaled by the fixed delta, so changing the physics timestep changes
 				// movement speed.
-				myRigidbody.velocity = myTransform.forward * (float)speed * Time.deltaTime;
+				myRigidbody.velocity = myTransform.forward * speed * Time.deltaTime;
 			}
 			
 			if (inAirTime > 0.5f) {
@@ -499,7 +499,7 @@ public class Enemy : MonoBehaviour {
 	/// </summary>
 	public void Remove () {
 		if (state == Constants.EnemyState.kEnemyDead) {
-			GameController.SharedController().ReduceEnemies(gameObject.GetComponent<Enemy>());
+			GameController.SharedController().ReduceEnemies(this);
 			gameObject.SetActive(false);
 		} else {
 			if (myTransform.position.y < GameController.SharedController().terrain.transform.position.y) {

@@ -176,8 +176,6 @@ public class EnemyGenerator : MonoBehaviour {
 			Vector3 [] numbers	= new Vector3[maxNumbers];
 			Vector2 [] addVectors	= new Vector2[maxNumbers];
 			
-			int randIndex = 0;
-			
 			numbers[0]	= Vector3.back;
 			numbers[1]	= Vector3.left;
 			numbers[2]	= Vector3.right;
@@ -200,14 +198,13 @@ public class EnemyGenerator : MonoBehaviour {
 			}
 			
 			for (int i = 0; i < maxNumbers; ++i) {
-				randIndex	= i;
 				// In battle mode the first maxNumbers pooled enemies are placed directly, so
 				// enemyList must already hold at least that many. Other modes draw from the free
 				// pool and may place fewer.
 				if (Controller.GetGameType() == Constants.GameType.kGameTypeBattles) {
-					AddEnemy(numbers[randIndex], areInitialOnes, addVectors[i], enemyList[i]);
+					AddEnemy(numbers[i], areInitialOnes, addVectors[i], enemyList[i]);
 				} else {
-					AddEnemy(numbers[randIndex], areInitialOnes, addVectors[i], null);
+					AddEnemy(numbers[i], areInitialOnes, addVectors[i], null);
 				}
 			}
 		}
@@ -238,8 +235,7 @@ public class EnemyGenerator : MonoBehaviour {
 			secondRand	-= UnityEngine.Random.Range(30, 50);
 		}
 		
-		Vector2 returnValue = new Vector2(firstRand, secondRand);
-		return returnValue;
+		return new Vector2(firstRand, secondRand);
 	}
 	
 	void AddEnemy (Vector3 dir, bool areInitialOnes, Vector2 addVector, Enemy enemy) {

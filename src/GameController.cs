@@ -68,8 +68,7 @@ public class GameController : MonoBehaviour
 	{
 		Controller.Init ();
 		isUsingControls = false;
-		int sTS=Controller.GetGameTime ();
-		staminaSlider.Init (sTS);
+		staminaSlider.Init (Controller.GetGameTime ());
 		collectedCurrency=0;
 		battleWonCount=0;
 		adventuresCompleteBonus=0;
@@ -94,9 +93,8 @@ public class GameController : MonoBehaviour
 			string heading=ad.Heading();
 			string desc=ad.Description();
 			adventuresCompleteBonus=ad.BonusValue();
-			Constants.ExtraType extra=ad.Extra();
 			extraCount=ad.ExtraCount();
-			adventuresExtra=extra;
+			adventuresExtra=ad.Extra();
 
 			// Both arrays take their length from KillCount, but the loop also indexes TargetType,
 			// so TargetType must be at least as long as KillCount. Index 0 of TargetType is also
@@ -259,7 +257,7 @@ public class GameController : MonoBehaviour
 		} else {
 			yPos = gameOverNormalYPos;
 		}
-		gameOverSpriteTransform.transform.localPosition = new Vector3 (gameOverSpriteTransform.localPosition.x, yPos, gameOverSpriteTransform.localPosition.z);
+		gameOverSpriteTransform.localPosition = new Vector3 (gameOverSpriteTransform.localPosition.x, yPos, gameOverSpriteTransform.localPosition.z);
 	}
 
 	private void LoadLevel (string levelName)
