@@ -13,7 +13,7 @@ public static class AdManager {
         if (Application.platform == RuntimePlatform.IPhonePlayer
             || Application.platform == RuntimePlatform.Android) {
             Heyzap.HeyzapAds.start(heyzapPublisherId, Heyzap.HeyzapAds.FLAG_NO_OPTIONS);
-            Heyzap.HZIncentivizedAd.setDisplayListener(listener);
+            Heyzap.HZIncentivizedAd.setDisplayListener(incentivizedListener);
             Heyzap.HZInterstitialAd.setDisplayListener(interstialListener);
             CacheInterstial();
             CacheRewardedVideo();
@@ -146,7 +146,7 @@ public static class AdManager {
         }
     };
 
-    private static Heyzap.HZIncentivizedAd.AdDisplayListener listener = (string adState, string adTag) =>
+    private static Heyzap.HZIncentivizedAd.AdDisplayListener incentivizedListener = (string adState, string adTag) =>
     {
         if (adState.Equals("show"))
         {

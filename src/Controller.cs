@@ -17,9 +17,9 @@ public static class Controller {
 	private static string currencyKey = "Mlksdlasksalklk";
 	private static string totalCurrencyKey = "Tkasldasjdasj";
 
-	private static string strengthUpgradePrice = "Spdasl;dsalksadkl";
-	private static string speedUpgradePrice = "St;dsalksadkl";
-	private static string staminaUpgradePrice = "Sm;dsalksadkl";
+	private static string strengthUpgradePriceKey = "Spdasl;dsalksadkl";
+	private static string speedUpgradePriceKey = "St;dsalksadkl";
+	private static string staminaUpgradePriceKey = "Sm;dsalksadkl";
 
 	private static string rainKey = "Rkawldsak";
 	private static string playerAttackKey = "PAalsdkasldjsa";
@@ -170,15 +170,15 @@ public static class Controller {
 	}
 
 	public static int GetStrengthUpgradePrice() {
-		 return GetValue(strengthUpgradePrice);
+		 return GetValue(strengthUpgradePriceKey);
 	}
 	
 	public static int GetSpeedUpgradePrice() {
-		 return GetValue(speedUpgradePrice);
+		 return GetValue(speedUpgradePriceKey);
 	}
 	
 	public static int GetStaminaUpgradePrice() {
-		 return GetValue(staminaUpgradePrice);
+		 return GetValue(staminaUpgradePriceKey);
 	}
 	
 	public static int GetStrengthPoints() {
@@ -296,15 +296,15 @@ public static class Controller {
 	}
 
 	private static void UpdateStrengthUpgradePrice() {
-		 DoubleAmount(strengthUpgradePrice,GetStrengthUpgradePrice());
+		 DoubleAmount(strengthUpgradePriceKey,GetStrengthUpgradePrice());
 	}
 	
 	private static void UpdateSpeedUpgradePrice() {
-		 DoubleAmount(speedUpgradePrice,GetSpeedUpgradePrice());
+		 DoubleAmount(speedUpgradePriceKey,GetSpeedUpgradePrice());
 	}
 	
 	private static void UpdateStaminaUpgradePrice() {
-		 DoubleAmount(staminaUpgradePrice,GetStaminaUpgradePrice());
+		 DoubleAmount(staminaUpgradePriceKey,GetStaminaUpgradePrice());
 	}
 	
 	private static int GetPoints(int currentValue,int increaseValue,int startingValue) {

@@ -172,8 +172,8 @@ public class Enemy : MonoBehaviour {
 		} else {
 			addValue	= -(GetComponent<Collider>().bounds.extents.y / 2);
 		}
-		bool hitInfo = Physics.Linecast(new Vector3(GetComponent<Collider>().bounds.center.x, GetComponent<Collider>().bounds.center.y + addValue, GetComponent<Collider>().bounds.center.z), lineCastEnd.position, out hit);
-		if (hitInfo) {	
+		bool hasHit = Physics.Linecast(new Vector3(GetComponent<Collider>().bounds.center.x, GetComponent<Collider>().bounds.center.y + addValue, GetComponent<Collider>().bounds.center.z), lineCastEnd.position, out hit);
+		if (hasHit) {	
 			if (hit.transform.CompareTag("Player") || hit.transform.GetComponent<Enemy>() || hit.transform.CompareTag("Terrain")) {
 				// The linecast can hit the enemy's own collider, and that must not count as an
 				// obstacle.
@@ -454,13 +454,13 @@ public class Enemy : MonoBehaviour {
 		energyBar.SetValueCurrent(health);
 		EnergyBarToolkit.FilledRenderer3D barRenderer	= this.energyBar.gameObject.GetComponent<EnergyBarToolkit.FilledRenderer3D> ();
 		barRenderer.textureBarColor = Color.green;
-		int count = 5;
+		int checkInterval = 5;
 		if (canAttack) {
-			count = 2;
+			checkInterval = 2;
 		}
 		// The removal check interval is 2 s for attackers and 5 s otherwise, and starts after the
 		// same delay.
-		InvokeRepeating("CheckForRemoval", count, count);
+		InvokeRepeating("CheckForRemoval", checkInterval, checkInterval);
 	}
 	
 	public void BecomeSafe () {

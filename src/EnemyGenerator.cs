@@ -173,12 +173,12 @@ public class EnemyGenerator : MonoBehaviour {
 				maxNumbers = maxEnemiesToPlace;	
 			}
 			
-			Vector3 [] numbers	= new Vector3[maxNumbers];
+			Vector3 [] directions	= new Vector3[maxNumbers];
 			Vector2 [] addVectors	= new Vector2[maxNumbers];
 			
-			numbers[0]	= Vector3.back;
-			numbers[1]	= Vector3.left;
-			numbers[2]	= Vector3.right;
+			directions[0]	= Vector3.back;
+			directions[1]	= Vector3.left;
+			directions[2]	= Vector3.right;
 			
 			addVectors[0]	= Vector2.zero;
 			addVectors[1]	= Vector2.zero;
@@ -187,12 +187,12 @@ public class EnemyGenerator : MonoBehaviour {
 			// Slots 3 and 4 reuse the right and left directions, shifted backwards in z and, for
 			// slot 4, in -x, so they do not stack on slots 1 and 2.
 			if (maxNumbers > 3) {
-				numbers[3]		= Vector3.right;
+				directions[3]		= Vector3.right;
 				Vector2 vector	= GetXAndZRandomAddValues(areInitialOnes);
 				addVectors[3]	= new Vector2(vector.x, -vector.y);
 			}
 			if (maxNumbers > 4) {
-				numbers[4]		= Vector3.left;
+				directions[4]		= Vector3.left;
 				Vector2 vector	= GetXAndZRandomAddValues(areInitialOnes);
 				addVectors[4]	= new Vector2(-vector.x, -vector.y);
 			}
@@ -202,9 +202,9 @@ public class EnemyGenerator : MonoBehaviour {
 				// enemyList must already hold at least that many. Other modes draw from the free
 				// pool and may place fewer.
 				if (Controller.GetGameType() == Constants.GameType.kGameTypeBattles) {
-					AddEnemy(numbers[i], areInitialOnes, addVectors[i], enemyList[i]);
+					AddEnemy(directions[i], areInitialOnes, addVectors[i], enemyList[i]);
 				} else {
-					AddEnemy(numbers[i], areInitialOnes, addVectors[i], null);
+					AddEnemy(directions[i], areInitialOnes, addVectors[i], null);
 				}
 			}
 		}

@@ -222,25 +222,25 @@ public class KTCamera : MonoBehaviour
 	
 	private void ChangeCameraAngles ()
 	{
-		Vector3 target = Vector3.zero;
-		Vector3 targetR = Vector3.zero;
+		Vector3 viewPos = Vector3.zero;
+		Vector3 viewAngles = Vector3.zero;
 		if ( targetState== Constants.CameraState.kCameraBack) {
-			target = targetPos;
-			targetR = targetRotation;
+			viewPos = targetPos;
+			viewAngles = targetRotation;
 		} else if (targetState == Constants.CameraState.kCameraTop) {
-			target = topTargetPos;
-			targetR = topTargetRotation;
+			viewPos = topTargetPos;
+			viewAngles = topTargetRotation;
 		}
-		myTransform.localPosition = Vector3.Lerp (myTransform.localPosition, target, Time.deltaTime * 5f);
-		myTransform.localRotation = Quaternion.Lerp (myTransform.localRotation, Quaternion.Euler (targetR), Time.deltaTime * 5f);		
-		float distanceVal = Vector3.Distance (myTransform.localPosition, target);
+		myTransform.localPosition = Vector3.Lerp (myTransform.localPosition, viewPos, Time.deltaTime * 5f);
+		myTransform.localRotation = Quaternion.Lerp (myTransform.localRotation, Quaternion.Euler (viewAngles), Time.deltaTime * 5f);		
+		float distanceVal = Vector3.Distance (myTransform.localPosition, viewPos);
 		print ("distance= " + distanceVal);
 		// Reaching the view snaps the pose and takes new offsets, so reverts go to the new Back or
 		// Top view.
 		if (distanceVal <= 0.5f) {
 			state=targetState;
-			myTransform.localPosition = target;
-			myTransform.localEulerAngles = targetR;
+			myTransform.localPosition = viewPos;
+			myTransform.localEulerAngles = viewAngles;
 			SetUpDiffs ();
 			SetMinMaxPositions ();
 		}
