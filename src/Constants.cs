@@ -50,8 +50,8 @@ public static partial class Constants {
 	}
 	
 	/// <summary>
-	/// The numbers are stored: kill counts are saved per enum value, and Controller.GetTotalKills
-	/// sums values 1 to 9. Inserting or reordering members moves saved kills to another type.
+	/// Kill counts are saved under GameController.GetEnemyTypeNumber's numbers 1 to 9, which
+	/// Controller.GetTotalKills sums, not under these values.
 	/// </summary>
 	public enum EnemyType: int {
 		kEnemyNone = 0,

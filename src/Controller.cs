@@ -263,7 +263,7 @@ public static class Controller {
 
 	public static int GetTotalKills() {
 		int kills = 0;
-		// Sums enum values 1 to 9, the members after kEnemyNone in EnemyType.
+		// Sums the kills saved under GameController.GetEnemyTypeNumber's numbers 1 to 9.
 		for (int i = 1; i <= 9; i++) {
 			kills += GetKills(i);
 		}
